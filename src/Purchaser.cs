@@ -8,8 +8,8 @@ using UnityEngine.Purchasing;
 // Deriving the Purchaser class from IStoreListener enables it to receive messages from Unity Purchasing.
 public class Purchaser : MonoBehaviour, IStoreListener
 {
-    private static IStoreController m_StoreController;          // The Unity Purchasing system.
-    private static IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
+    private IStoreController m_StoreController;          // The Unity Purchasing system.
+    private IExtensionProvider m_StoreExtensionProvider; // The store-specific Purchasing subsystems.
 
     public static string Product_TigerRod = "tigerrod";
     public static string Product_FireRod = "firerod";
