@@ -192,7 +192,7 @@ public static class savedScenes
         ui.fishes = new GameObject[2];
         for (int i = 0; i < ui.fishes.Length; i++)
         {
-            GameObject fish = ui.fishes[i] = make("fish" + i, null, false, 0, -2, -32);
+            GameObject fish = ui.fishes[i] = make("fish" + i, null, false, 0, -2, -30);
             fishAI ai = fish.AddComponent<fishAI>();
             ai.enabled = false;
             ai.boat = ui.boatPos;

@@ -14,8 +14,11 @@ public class menuTests : sceneTest
     public void menuStartShowsWhatWasBoughtAndOffersTheNineProducts()
     {
         PlayerPrefs.SetInt("isTigerRodPurchased", 1);
+        PlayerPrefs.SetInt("cash", 50);
         load(0);
         Purchaser store = find<Purchaser>();
+        Assert.Equal("50", find<mainMenu>().cashText.text);
+        Assert.Equal("50", find<mainMenu>().cashText1.text);
         Assert.True(unlocked("tigerRod"));
         Assert.False(unlocked("lavaRod"));
         store.BuyTigerRod(); store.BuyFireRod(); store.BuyGoldenRod(); store.BuyStriperRod(); store.BuyLavaRod();
@@ -101,6 +104,7 @@ public class menuTests : sceneTest
         Engine.Run(0);
         Assert.True(find<mainMenu>().shopPanel.activeSelf);
         Assert.False(levelManager.instance.isShop);
+        Assert.Same(levelManager.instance, find<levelManager>());
 
         level().pause();
         Engine.Run(0.6f);
