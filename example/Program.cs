@@ -30,7 +30,8 @@ while ((line = Console.ReadLine()) != null)
         else if (line == "show")
             Console.WriteLine($"scene {scene}, timeScale {Time.timeScale}, cash {levelManager.instance.cash}");
         else if (words[0] == "show")
-            Console.WriteLine(savedScenes.show(UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.gameObject.name == line.Substring(5)).gameObject));
+            Console.WriteLine(savedScenes.show(GameObject.Find(line.Substring(5))
+                ?? UnityEngine.Object.FindObjectsOfType<Transform>(true).First(t => t.gameObject.name == line.Substring(5)).gameObject));
         else
         {
             string[] call = words[0].Split('.');
