@@ -42,7 +42,7 @@ while ((line = Console.ReadLine()) != null)
             method.Invoke(script, BindingFlags.DoNotWrapExceptions, null, values, null);
         }
     }
-    catch (Exception e) when (e is not OutOfMemoryException)
+    catch (Exception e)
     {
         Console.WriteLine($"can't follow '{line}': {e.Message}");
     }

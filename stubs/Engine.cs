@@ -233,6 +233,8 @@ namespace UnityEngine
             frameCount++;
             time += Time.deltaTime;
             scripts.RemoveAll(s => s.destroyed);
+            invokes.RemoveAll(p => p.owner.destroyed);
+            coroutines.RemoveAll(p => p.owner.destroyed);
             foreach (MonoBehaviour s in scripts.ToArray())
                 if (!s.awoken && Live(s))
                 {
@@ -261,7 +263,6 @@ namespace UnityEngine
                     invokes.Remove(p);
                     Call(p.owner, p.method);
                 }
-            coroutines.RemoveAll(p => p.owner.destroyed);
             foreach (Pending p in coroutines.ToArray())
                 if (coroutines.Contains(p) && Live(p.owner) && p.frame < frameCount && time >= p.due)
                     Step(p);

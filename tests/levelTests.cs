@@ -109,7 +109,8 @@ public class levelTests : sceneTest
         Assert.True(Vector3.Distance(fish.position, ui.boatPos.transform.position) > distance);
     }
 
-    // Above 0.97 the line snaps: in the tutorial the help popup opens (a second call closes it), later the game is over.
+    // Above 0.97 the line snaps: in the tutorial the help popup opens (a second call closes it), later the game is
+    // over until a rewarded video is watched.
     [Fact]
     public void tooMuchTensionSnapsTheLine()
     {
@@ -132,6 +133,16 @@ public class levelTests : sceneTest
         Assert.Equal(ui.gameOverPanelRef.transform.position, ui.gameOverPanel.transform.position);
         Assert.Equal(90, levelManager.instance.activeRodHealth);
         Assert.Equal(1, count("interstitial shown"));
+
+        // It goes on only after a watched video.
+        ui.watchVideo(1);
+        Assert.Equal(0, Time.timeScale);
+        ui.waitForVideoComplete(1);
+        ui.ads.ShowRewardedVideo();
+        Assert.Equal(1, Time.timeScale);
+        Assert.Equal(0.5f, ui.progressBar.fillAmount);
+        Engine.Run(0.6f);
+        Assert.NotEqual(ui.gameOverPanelRef.transform.position, ui.gameOverPanel.transform.position);
     }
 
     [Fact]
@@ -165,23 +176,6 @@ public class levelTests : sceneTest
         Assert.Equal(1, Time.timeScale);
         Assert.True(ui.activeFish().GetComponent<fishAI>().enabled);
         Assert.True(Vector3.Distance(lastPos, ui.activeFish().transform.position) < 1);
-    }
-
-    [Fact]
-    public void aSnappedLineGoesOnOnlyAfterAWatchedVideo()
-    {
-        PlayerPrefs.SetInt("tutorialDone", 1);
-        UIManager ui = fight();
-        ui.progressBar.fillAmount = 0.98f;
-        Engine.Run(0.6f);
-        ui.watchVideo(1);
-        Assert.Equal(0, Time.timeScale);
-        ui.waitForVideoComplete(1);
-        ui.ads.ShowRewardedVideo();
-        Assert.Equal(1, Time.timeScale);
-        Assert.Equal(0.5f, ui.progressBar.fillAmount);
-        Engine.Run(0.6f);
-        Assert.NotEqual(ui.gameOverPanelRef.transform.position, ui.gameOverPanel.transform.position);
     }
 
     [Fact]
