@@ -63,7 +63,7 @@ namespace UnityEngine
         public float mass = 1, drag;
         public bool useGravity = true, isKinematic;
         public RigidbodyConstraints constraints;
-        public Vector3 velocity;
+        internal Vector3 velocity;
 
         public void AddForce(Vector3 force)
         {
