@@ -179,12 +179,14 @@ public class UIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// prevTimeValue is overwritten on every call. Calling this twice without resumeTime in between
-	/// stores 0, and resumeTime would then leave the game frozen.
+	/// A second call while time is already frozen (pause over the help popup) keeps the speed stored
+	/// by the first, so resumeTime never restores 0.
 	/// </summary>
 	void stopTime()
 	{
-		prevTimeValue = Time.timeScale;
+		if (Time.timeScale > 0) {
+			prevTimeValue = Time.timeScale;
+		}
 		Time.timeScale = 0;
 	}
 	void resumeTime()
@@ -350,14 +352,17 @@ public class UIManager : MonoBehaviour
 				pressImg.SetActive (true);
 			}
 		}
-		if (progressBar.fillAmount <= 0.05f && strikeSequenceBool && !moveFishToAnimatePoint) {
+		if (Time.timeScale == 0) {
+			watch.Stop ();
+		} else if (progressBar.fillAmount <= 0.05f && strikeSequenceBool && !moveFishToAnimatePoint) {
 			watch.Start ();
 		} 
 		if (progressBar.fillAmount > 0.05f && strikeSequenceBool && !moveFishToAnimatePoint){
 			watch.Reset ();
 		}
 		// Two seconds in a row with the tension bar at or below 0.05 loses the fish; the stopwatch
-		// keeps running only while the bar stays low, because any frame above 0.05 resets it.
+		// keeps running only while the bar stays low, because any frame above 0.05 resets it, and
+		// it stands still while time is frozen (pause, popups).
 		// isGameOverType1 stops a second coroutine from starting while the first is running, and
 		// the tutorial never ends this way.
 		if(watch.ElapsedMilliseconds > 2000 && !isGameOverType1 && !levelManager.instance.isTutorial())

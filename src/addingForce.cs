@@ -17,6 +17,7 @@ public class addingForce : MonoBehaviour
     public levelSpawner levels;
 
     private float initialRodPos;
+    private float idleRodPos;
     private Rigidbody body;
     private int count;
     private bool found;
@@ -26,6 +27,7 @@ public class addingForce : MonoBehaviour
         found = false;
         fishPos = manager.activeFish();
         initialRodPos = fishingRodAnchor.transform.eulerAngles.x;
+        idleRodPos = transform.eulerAngles.x;
         body = lastCylinder.GetComponent<Rigidbody>();
         fishingRodIdle();
         // After 10 seconds the rope tip becomes light, low-drag and gravity-free, so the fish pull
@@ -47,15 +49,15 @@ public class addingForce : MonoBehaviour
 
     void fishingRodIdle()
     {
-        // Even counts swing up 5 degrees and odd counts swing back down, so the idle sway stays
-        // centred.
+        // Even counts swing up 5 degrees and odd counts swing back down, both from the rest pose, so
+        // the idle sway stays centred even when a short delay cuts a swing short.
         if (count % 2 == 0)
         {
-            iTween.RotateTo(gameObject, new Vector3(transform.eulerAngles.x + 5, transform.eulerAngles.y, transform.eulerAngles.z), 1);
+            iTween.RotateTo(gameObject, new Vector3(idleRodPos + 5, transform.eulerAngles.y, transform.eulerAngles.z), 1);
         }
         else
         {
-            iTween.RotateTo(gameObject, new Vector3(transform.eulerAngles.x - 5, transform.eulerAngles.y, transform.eulerAngles.z), 1);
+            iTween.RotateTo(gameObject, new Vector3(idleRodPos, transform.eulerAngles.y, transform.eulerAngles.z), 1);
         }
         count++;
         Invoke("fishingRodIdle", Random.Range(0.5f, 2));

@@ -119,6 +119,10 @@ public class levelTests : sceneTest
         Engine.Run(1.6f);
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(ui.helpPopUpRef.transform.position, ui.helpPopUp.transform.position);
+        // A pause over the frozen popup must not leave the game frozen for good.
+        ui.pause();
+        Engine.Run(0.1f);
+        ui.resume();
         ui.helpPopUpfunc();
         Assert.Equal(1, Time.timeScale);
         Engine.Run(1.6f);
@@ -132,7 +136,7 @@ public class levelTests : sceneTest
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(ui.gameOverPanelRef.transform.position, ui.gameOverPanel.transform.position);
         Assert.Equal(90, levelManager.instance.activeRodHealth);
-        Assert.Equal(1, count("interstitial shown"));
+        Assert.Equal(2, count("interstitial shown")); // the pause's and the game over's
 
         // It goes on only after a watched video.
         ui.watchVideo(1);
@@ -162,6 +166,11 @@ public class levelTests : sceneTest
         UIManager ui = fight();
         Vector3 lastPos = ui.activeFish().transform.position;
         ui.progressBar.fillAmount = 0;
+        // Paused, the slack line does not count: the fish is lost only after 2 s of play.
+        ui.pause();
+        Engine.Run(3);
+        Assert.True(ui.activeFish().GetComponent<fishAI>().enabled);
+        ui.resume();
         Engine.Run(2.2f);
         Assert.False(ui.activeFish().GetComponent<fishAI>().enabled);
         Assert.Equal(90, levelManager.instance.activeRodHealth);
