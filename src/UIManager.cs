@@ -80,6 +80,7 @@ public class UIManager : MonoBehaviour
 	public void openShop()
 	{
 		levelManager.instance.isShop = true;
+		Time.timeScale = 1;
 		SceneManager.LoadScene (0);
 	}
 

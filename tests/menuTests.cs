@@ -100,8 +100,13 @@ public class menuTests : sceneTest
     [Fact]
     public void theLevelsShopHomeAndRestartButtons()
     {
-        level().openShop();
+        // From the broken rod's frozen popup: the menu runs at full time.
+        PlayerPrefs.SetInt("rodHealth0", 0);
+        UIManager ui = level();
+        Engine.Run(0.6f);
+        ui.openShop();
         Engine.Run(0);
+        Assert.Equal(1, Time.timeScale);
         Assert.True(find<mainMenu>().shopPanel.activeSelf);
         Assert.False(levelManager.instance.isShop);
         Assert.Same(levelManager.instance, find<levelManager>());
