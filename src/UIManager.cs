@@ -11,12 +11,12 @@ public class UIManager : MonoBehaviour
 	boatPos,fishingRod,victoryRope,originalRope,waterSplatterImg,pauseBtn,pauseScreen,boat,buttonScoreImg,buttonScoreImgRef,gameOverPanel,
 	gameOverPanelRef,noVideoAvailablePanel,watchVideoBtn,watchVideoBtn1;
 	public Image progressBar,victoryFadeScreen,rodHealthSlider;
-	private Image Flare;
-	private bool found,isClickedFirstTime,strike,helpPopUpBool,moveFishToAnimatePoint,victory,onPointerDown;
+	private Image flareImage;
+	private bool isFlareFading,isClickedFirstTime,strike,helpPopUpBool,moveFishToAnimatePoint,victory,onPointerDown;
 	[HideInInspector]public bool strikeSequenceBool;
 	private bool sliderFalse;
 	float alpha = 255;
-	Vector3 orignalPos,gameOverPanelOriginalPos;
+	Vector3 helpPopUpOriginalPos,gameOverPanelOriginalPos;
 	private	TextMesh fishDistance;
 	private Transform fishHealth;
 	private GameObject fishHealthParent;
@@ -44,7 +44,7 @@ public class UIManager : MonoBehaviour
 		StartCoroutine(checkRodRepair());
 		animateSlider ();
 		animateBtnCast ();
-		Flare = flare.GetComponent<Image> ();
+		flareImage = flare.GetComponent<Image> ();
 		fishHealthParent = activeFish ().transform.Find ("fishPower").gameObject;
 		fishHealth = activeFish ().transform.Find ("fishPower").Find("New Sprite");
 		fishDistance = activeFish ().transform.Find ("fishPower").Find("New Text").GetComponent <TextMesh>();
@@ -84,10 +84,10 @@ public class UIManager : MonoBehaviour
 		SceneManager.LoadScene (0);
 	}
 
-	public void waitForVideoComplete(int x)
+	public void waitForVideoComplete(int type)
 
 	{
-		PlayerPrefs.SetInt ("watchVideoType", x);
+		PlayerPrefs.SetInt ("watchVideoType", type);
 	}
 
 	/// <summary>
@@ -229,36 +229,36 @@ public class UIManager : MonoBehaviour
 		resumeTime ();
 		iTween.ScaleTo (pauseScreen, Vector3.zero, Time.timeScale / 2);
 	}
-	int count1;
+	int castBtnCount;
 	/// <summary>
 	/// Swaps the two cast-button images every second until a cast cancels the invoke.
 	/// </summary>
 	void animateBtnCast()
 	{
-		if (count1 % 2 == 0) {
+		if (castBtnCount % 2 == 0) {
 			btnImg1.SetActive (false);
 			btnImg2.SetActive (true);
 		} else {
 			btnImg1.SetActive (true);
 			btnImg2.SetActive (false);
 		}
-		count1++;
+		castBtnCount++;
 		Invoke ("animateBtnCast", 1);
 	}
-	int count;
+	int sliderCount;
 	/// <summary>
 	/// Swings the gauge between -45 and 45 degrees, 2 s each way, until the cast stops it.
 	/// </summary>
 	void animateSlider()
 	{
 		
-		if (count % 2 == 0) {
+		if (sliderCount % 2 == 0) {
 			
 			iTween.RotateTo(slider,iTween.Hash("z",-45,"time",2f,"easeType",iTween.EaseType.easeInOutSine));
 		} else {
 			iTween.RotateTo(slider,iTween.Hash("z",45,"time",2f,"easeType",iTween.EaseType.easeInOutSine));
 		}
-		count++;
+		sliderCount++;
 		Invoke ("animateSlider", 2f);
 
 
@@ -274,9 +274,9 @@ public class UIManager : MonoBehaviour
 			iTween.Stop (slider);
 			flare.SetActive (true);
 			iTween.ScaleTo (flare, new Vector3 (flare.transform.localScale.x + 1, flare.transform.localScale.y + 1, flare.transform.localScale.z + 1), 0.50f);
-			found = true;
+			isFlareFading = true;
 
-			iTween.PunchScale (buttonParent, new Vector3 (buttonParent.transform.localScale.x, buttonParent.transform.localScale.y, buttonParent.transform.localScale.z), 0.50f);
+			iTween.PunchScale (buttonParent, buttonParent.transform.localScale, 0.50f);
 			reel.GetComponentInChildren<Image> ().color = new Color32 (255, 255, 255, 70);
 			buttonParent.GetComponentInChildren<Image> ().color = new Color32 (255, 255, 255, 70);
 			CancelInvoke ("animateBtnCast");
@@ -325,9 +325,9 @@ public class UIManager : MonoBehaviour
 				}
 			}
 		}
-		if (found && alpha > 1) {
+		if (isFlareFading && alpha > 1) {
 			alpha -= Time.deltaTime * 600;
-			Flare.color = new Color32 (255, 255, 255, (byte)alpha);
+			flareImage.color = new Color32 (255, 255, 255, (byte)alpha);
 		}
 
 		if (progressBar.fillAmount <= 1 && progressBar.fillAmount >= 0 && strikeSequenceBool && !moveFishToAnimatePoint) {
@@ -553,36 +553,36 @@ public class UIManager : MonoBehaviour
 		}
 	}
 	private float prevTimeValue;
-	int x;
+	int helpPopUpCount;
 	/// <summary>
 	/// The same call toggles the popup: even calls open it and freeze time after the 1.5 s move,
 	/// and odd calls close it and resume time.
 	/// </summary>
 	public void helpPopUpfunc()
 	{
-		if (x % 2 == 0) {
+		if (helpPopUpCount % 2 == 0) {
 			progressBarParent.SetActive (false);
 			progressBar.fillAmount = 0.5f;
-			orignalPos = helpPopUp.transform.position;
+			helpPopUpOriginalPos = helpPopUp.transform.position;
 			iTween.MoveTo (helpPopUp, helpPopUpRef.transform.position, 1.5f);
 			Invoke ("stopTime", 1.5f);
 		} else {
 			progressBarParent.SetActive (true);
 			progressBar.fillAmount = 0.5f;
 			resumeTime ();
-			iTween.MoveTo (helpPopUp, orignalPos, 1.5f);
+			iTween.MoveTo (helpPopUp, helpPopUpOriginalPos, 1.5f);
 			helpPopUpBool = false;
 		}
-		x++;
+		helpPopUpCount++;
 	}
 
 	IEnumerator animateWhenCastClickedPartner()
 	{
 		reelSound.Play ();
 		yield return new WaitForSeconds (0.4f);
-		found = false;
+		isFlareFading = false;
 		flare.SetActive (false);
-		iTween.ScaleTo (flare, new Vector3 (1, 1, 1), 0.1f);
+		iTween.ScaleTo (flare, Vector3.one, 0.1f);
 		
 		yield return new WaitForSeconds (3f);
 		
@@ -592,22 +592,22 @@ public class UIManager : MonoBehaviour
 		animateBlink ();
 		reelSound.Stop ();
 	}
-	int count2;
+	int blinkCount;
 	/// <summary>
-	/// Eight ticks of 0.7 s blink the prompt four times. After that count2 is above 7, which is
+	/// Eight ticks of 0.7 s blink the prompt four times. After that blinkCount is above 7, which is
 	/// what lets btnSequenceAfterFirstClick start passing pointer state to the reel.
 	/// </summary>
 	public void animateBlink()
 	{
-		if (count2 < 8) {
+		if (blinkCount < 8) {
 			
-			if (count2 % 2 == 0) {
+			if (blinkCount % 2 == 0) {
 				blinkImg.SetActive (true);
 			} else {
 				blinkImg.SetActive (false);
 			}
 			Invoke ("animateBlink", 0.7f);
-			count2++;
+			blinkCount++;
 		} else {
 			CancelInvoke ("animateBlink");
 		}
@@ -624,7 +624,7 @@ public class UIManager : MonoBehaviour
 		}
 		// Presses before the blinking ends only start the strike timer; they do not change the
 		// tension.
-		if (count2 > 7) {
+		if (blinkCount > 7) {
 			onPointerDown = pointerDown;
 			if (pointerDown) {
 				// Turning the image off and on restarts any animation on it for each press.
