@@ -20,11 +20,11 @@ public class addingForce : MonoBehaviour
     private float idleRodPos;
     private Rigidbody body;
     private int count;
-    private bool found;
+    private bool isSequenceOneStarted;
 
     void Start()
     {
-        found = false;
+        isSequenceOneStarted = false;
         fishPos = manager.activeFish();
         initialRodPos = fishingRodAnchor.transform.eulerAngles.x;
         idleRodPos = transform.eulerAngles.x;
@@ -66,14 +66,14 @@ public class addingForce : MonoBehaviour
     public void sequenceOne()
     {
         // Guard so a second catch call cannot restack the jerk, camera tilt and timers.
-        if (!found)
+        if (!isSequenceOneStarted)
         {
             CancelInvoke("fishingRodIdle");
             iTween.RotateTo(fishingRodAnchor, new Vector3(fishingRodAnchor.transform.eulerAngles.x + 50, fishingRodAnchor.transform.eulerAngles.y, fishingRodAnchor.transform.eulerAngles.z), 0.5f);
             iTween.RotateTo(mainCamera, new Vector3(mainCamera.transform.eulerAngles.x - 30, mainCamera.transform.eulerAngles.y, mainCamera.transform.eulerAngles.z), 0.5f);
             Invoke("sequenceOnePart", 0.5f);
             Time.timeScale = 0.6f;
-            found = true;
+            isSequenceOneStarted = true;
         }
     }
 
